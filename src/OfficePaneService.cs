@@ -1,12 +1,13 @@
 using System;
 using Microsoft.Office.Interop.Word;
+using Telbeno.Lmo.Common;
 
 namespace Telbeno.Lmo.CommunicationModel
 {
     /// <summary>
     /// Singleton class
     /// </summary>
-    public class OfficePaneService
+    public class OfficePaneService : IOfficePaneService
     {
         #region private Member
         /// <summary>
@@ -109,5 +110,40 @@ namespace Telbeno.Lmo.CommunicationModel
             }
             return result;
         }
+
+        #region IOfficePaneService Members
+        /// <summary>
+        /// WCF makes an instance per session; each call is handed to the handlers of Current.
+        /// </summary>
+        IntPtr IOfficePaneService.GetWindow(IntPtr parent, string pipeName, ApplicationType appType)
+        {
+            // The caller sends its own pipe name so that this side can reply.
+            Mediator.Current.RegisterViewerType(pipeName, appType);
+            object handle = null;
+            if (Current.OnSyncExecuteHandler != null)
+            {
+                handle = Current.OnSyncExecuteHandler(parent, "GetWindow", null, new object[] { pipeName, appType });
+            }
+            return handle == null ? IntPtr.Zero : (IntPtr)handle;
+        }
+
+        void IOfficePaneService.Execute(IntPtr customPaneHandle, string methodName, object addIn, object[] args)
+        {
+            if (Current.OnExecuteHandler != null)
+            {
+                Current.OnExecuteHandler(customPaneHandle, methodName, addIn, args);
+            }
+        }
+
+        object IOfficePaneService.ExecuteSynchronous(IntPtr customPaneHandle, string methodName, object addIn, object[] args)
+        {
+            object result = null;
+            if (Current.OnSyncExecuteHandler != null)
+            {
+                result = Current.OnSyncExecuteHandler(customPaneHandle, methodName, addIn, args);
+            }
+            return result;
+        }
+        #endregion
     }
 }
