@@ -1,7 +1,6 @@
 using System;
 using System.Xml.Linq;
 using Telbeno.Lmo.Common;
-using Telbeno.Lmo.CommunicationModel;
 using Xunit;
 
 namespace Telbeno.Lmo.CommunicationModel.Tests
