@@ -173,10 +173,10 @@ namespace Telbeno.Lmo.CommunicationModel
             tcpBinding.SendTimeout = new TimeSpan(0, sendTimeOut, 0);
 
             IOfficePaneService serviceProvider = ChannelFactory<IOfficePaneService>.CreateChannel(tcpBinding, endpointAddress);
-            // Guarded add: a faulted or closed cached entry stays under this key, so the new
-            // channel is returned but not stored in its place.
-            if (!serviceProviders.Keys.Contains(pipeName))
-                serviceProviders.Add(pipeName, serviceProvider);
+            // A faulted or closed cached entry is aborted and the new channel stored in its place.
+            if (serviceProviders.Keys.Contains(pipeName))
+                (serviceProviders[pipeName] as IChannel).Abort();
+            serviceProviders[pipeName] = serviceProvider;
 
             return serviceProvider;
         }
@@ -220,9 +220,9 @@ namespace Telbeno.Lmo.CommunicationModel
                 try
                 {
                     // A key present in serviceProviders but never registered through
-                    // RegisterViewerType throws KeyNotFoundException here, which this catch does
-                    // not handle. Only the first research browser found receives the message.
-                    if (Viewers[providerKey] == ApplicationType.ResearchBrowser)
+                    // RegisterViewerType is skipped. Only the first research browser found
+                    // receives the message.
+                    if (Viewers.ContainsKey(providerKey) && Viewers[providerKey] == ApplicationType.ResearchBrowser)
                     {
                         var serviceProvider = this.GetServiceProvider(providerKey);
                         serviceProvider.Execute(IntPtr.Zero, methodName, null, args);
@@ -449,7 +449,7 @@ namespace Telbeno.Lmo.CommunicationModel
             Trace.WriteLine("Service Host is Faulted");
 
             _host.Abort();
-            _host.Open();
+            HostThisService();
         }
 
         public string CurrentReceiverPipeName
@@ -462,12 +462,14 @@ namespace Telbeno.Lmo.CommunicationModel
             {
                 return myPipeName;
             }
-            // Changing the name hosts a new endpoint immediately under the new name.
+            // Changing the name closes the current host and hosts a new endpoint immediately under
+            // the new name.
             set
             {
                 if (myPipeName != value)
                 {
                     myPipeName = value;
+                    ServiceOff();
                     HostThisService();
                 }
             }
@@ -490,6 +492,9 @@ namespace Telbeno.Lmo.CommunicationModel
                 if (disposing)
                 {
                     this.ServiceOff();
+
+                    foreach (IChannel channel in serviceProviders.Values)
+                        channel.Abort();
 
                     if (_lmoStorageServicehost != null && _lmoStorageServicehost.State != CommunicationState.Closed)
                         _lmoStorageServicehost.Close();

@@ -1,4 +1,6 @@
 using System;
+using System.Reflection;
+using System.ServiceModel;
 using Telbeno.Lmo.Common;
 using Telbeno.Lmo.ExceptionHandler;
 using Xunit;
@@ -20,6 +22,14 @@ namespace Telbeno.Lmo.CommunicationModel.Tests
             mediator.MyPipeName = pipeName;
             Assert.Equal(pipeName, mediator.CurrentReceiverPipeName);
             Assert.Null(mediator.Error);
+
+            // The host's Faulted handler hosts the service again.
+            var hostField = typeof(Mediator).GetField("_host", BindingFlags.NonPublic | BindingFlags.Instance);
+            var faulted = (ServiceHost)hostField.GetValue(mediator);
+            typeof(Mediator).GetMethod("_host_Faulted", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(mediator, new object[] { faulted, EventArgs.Empty });
+            var rehosted = (ServiceHost)hostField.GetValue(mediator);
+            Assert.NotSame(faulted, rehosted);
+            Assert.Equal(CommunicationState.Opened, rehosted.State);
 
             mediator.Dispose();
         }
