@@ -145,7 +145,7 @@ namespace Telbeno.Lmo.CommunicationModel
             EndpointAddress endpointAddress = new EndpointAddress(string.Format(CultureInfo.CurrentCulture, "{0}/{1}", this.URI + pipeName + "." + Environment.UserDomainName + "." + Environment.UserName, pipeName));
 
 
-            var tcpBinding = new NetNamedPipeBinding();
+            var namedPipeBinding = new NetNamedPipeBinding();
             int sendTimeOut = 1;
             int receiveTimeOut = 1;
 
@@ -162,17 +162,17 @@ namespace Telbeno.Lmo.CommunicationModel
 
             // Quotas are opened to the maximum so large payloads such as XElement or collections
             // are not rejected by the default reader limits.
-            tcpBinding.MaxReceivedMessageSize = 999999999;
-            tcpBinding.ReaderQuotas.MaxStringContentLength = Int32.MaxValue;
-            tcpBinding.ReaderQuotas.MaxBytesPerRead = Int32.MaxValue;
-            tcpBinding.ReaderQuotas.MaxArrayLength = Int32.MaxValue;
-            tcpBinding.ReaderQuotas.MaxNameTableCharCount = Int32.MaxValue;
-            tcpBinding.ReaderQuotas.MaxDepth = Int32.MaxValue;
+            namedPipeBinding.MaxReceivedMessageSize = 999999999;
+            namedPipeBinding.ReaderQuotas.MaxStringContentLength = Int32.MaxValue;
+            namedPipeBinding.ReaderQuotas.MaxBytesPerRead = Int32.MaxValue;
+            namedPipeBinding.ReaderQuotas.MaxArrayLength = Int32.MaxValue;
+            namedPipeBinding.ReaderQuotas.MaxNameTableCharCount = Int32.MaxValue;
+            namedPipeBinding.ReaderQuotas.MaxDepth = Int32.MaxValue;
 
-            tcpBinding.ReceiveTimeout = new TimeSpan(0, receiveTimeOut, 0);
-            tcpBinding.SendTimeout = new TimeSpan(0, sendTimeOut, 0);
+            namedPipeBinding.ReceiveTimeout = new TimeSpan(0, receiveTimeOut, 0);
+            namedPipeBinding.SendTimeout = new TimeSpan(0, sendTimeOut, 0);
 
-            IOfficePaneService serviceProvider = ChannelFactory<IOfficePaneService>.CreateChannel(tcpBinding, endpointAddress);
+            IOfficePaneService serviceProvider = ChannelFactory<IOfficePaneService>.CreateChannel(namedPipeBinding, endpointAddress);
             // A faulted or closed cached entry is aborted and the new channel stored in its place.
             if (serviceProviders.Keys.Contains(pipeName))
                 (serviceProviders[pipeName] as IChannel).Abort();
@@ -291,8 +291,8 @@ namespace Telbeno.Lmo.CommunicationModel
                 Process.Start(TelbenoConfiguration.TelbenoConfigurationInstance.TelbenoFolderPath+"OfficeTaskPaneUIService.exe", this.myPipeName);
                 Thread.Sleep(1000);
             }
-            Process[] processes1 = Helpers.GetProcessesByName("OfficeTaskPaneUIService");
-            if (processes1.Length != 0)
+            Process[] runningProcesses = Helpers.GetProcessesByName("OfficeTaskPaneUIService");
+            if (runningProcesses.Length != 0)
                 AopHelper.Attach("OfficeTaskPaneUIService"); 
          }
         public object ExecuteSynchronous(IntPtr handle, string methodName, object source, object[] args, string pipeName)
@@ -408,11 +408,11 @@ namespace Telbeno.Lmo.CommunicationModel
                 _host = new ServiceHost(typeof(OfficePaneService), new Uri(URI + this.MyPipeName + "." + Environment.UserDomainName + "." + Environment.UserName));
                 var namedPipeBinding = new NetNamedPipeBinding();
 
-                int sendTimeOut = 10;
+                int receiveTimeOut = 10;
 
-                if (!int.TryParse(TelbenoConfiguration.TelbenoConfigurationInstance.GetSingleValue("PipeReceiveTimeout"), out sendTimeOut))
+                if (!int.TryParse(TelbenoConfiguration.TelbenoConfigurationInstance.GetSingleValue("PipeReceiveTimeout"), out receiveTimeOut))
                 {
-                    sendTimeOut = 7200;
+                    receiveTimeOut = 7200;
                 }
 
                 namedPipeBinding.MaxReceivedMessageSize = 999999999;
@@ -423,7 +423,7 @@ namespace Telbeno.Lmo.CommunicationModel
                 namedPipeBinding.ReaderQuotas.MaxDepth = Int32.MaxValue;
 
                 // The receive timeout is in minutes from PipeReceiveTimeout, defaulting to 7200.
-                namedPipeBinding.ReceiveTimeout = new TimeSpan(0, sendTimeOut, 0);
+                namedPipeBinding.ReceiveTimeout = new TimeSpan(0, receiveTimeOut, 0);
 
                 _host.AddServiceEndpoint(typeof(IOfficePaneService), namedPipeBinding, this.MyPipeName);
                 _host.Description.Behaviors.Add(new TelbenoServiceBehavior());
