@@ -61,7 +61,7 @@ namespace Telbeno.Lmo.CommunicationModel
 
                 // Comparison uses the current culture ignoring case, so "judge" and "JUDGE" both
                 // pass; a null name compares unequal and returns false.
-                if (validEntities.Select(validEntity => String.Compare(validEntity, entityName, StringComparison.CurrentCultureIgnoreCase)).Any(isValid => isValid == 0))
+                if (validEntities.Select(validEntity => String.Compare(validEntity, entityName, StringComparison.CurrentCultureIgnoreCase)).Any(comparison => comparison == 0))
                 {
                     return true;
                 }
@@ -118,7 +118,7 @@ namespace Telbeno.Lmo.CommunicationModel
                 var xmlDoc = new XDocument(paneNotifierManager.ConfigurationDocument);
                 // Deferred query over a fresh copy of the configuration, so edits to the cloned
                 // page never reach the manager's document.
-                var pageObj = (from pageObj1 in xmlDoc.Descendants("Page") where pageObj1.Attribute("Id").Value == pageId select pageObj1);
+                var pageObj = (from node in xmlDoc.Descendants("Page") where node.Attribute("Id").Value == pageId select node);
 
                 // Never null, so the check below always passes.
                 var currentContext = new XDocument(citeContextList);
