@@ -45,8 +45,8 @@ namespace Telbeno.Lmo.CommunicationModel
 
             // The reason text is tagged with the current culture.
             var reason = new FaultReason(new FaultReasonText(error.Message, CultureInfo.CurrentCulture));
-            var fe = new FaultException<string>(error.Message, reason).CreateMessageFault();
-            fault = Message.CreateMessage(version, fe, "Exception at service.");
+            var messageFault = new FaultException<string>(error.Message, reason).CreateMessageFault();
+            fault = Message.CreateMessage(version, messageFault, "Exception at service.");
         }
     }
 }
