@@ -18,7 +18,7 @@ namespace Telbeno.Lmo.CommunicationModel.Tests
             Assert.True(mediator.ServiceOn());
             Assert.Null(mediator.Error);
 
-            var pipeName = "j1-" + Guid.NewGuid();
+            var pipeName = "mediator-" + Guid.NewGuid();
             mediator.MyPipeName = pipeName;
             Assert.Equal(pipeName, mediator.CurrentReceiverPipeName);
             Assert.Null(mediator.Error);

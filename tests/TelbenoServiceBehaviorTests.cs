@@ -11,8 +11,8 @@ namespace Telbeno.Lmo.CommunicationModel.Tests
         [Fact]
         public void Behavior_GivesEveryChannelDispatcherAnErrorHandler()
         {
-            var host = new ServiceHost(typeof(OfficePaneService), new Uri("net.pipe://localhost/j7-" + Guid.NewGuid()));
-            host.AddServiceEndpoint(typeof(IOfficePaneService), new NetNamedPipeBinding(), "j7");
+            var host = new ServiceHost(typeof(OfficePaneService), new Uri("net.pipe://localhost/behavior-" + Guid.NewGuid()));
+            host.AddServiceEndpoint(typeof(IOfficePaneService), new NetNamedPipeBinding(), "behavior");
             host.Description.Behaviors.Add(new TelbenoServiceBehavior());
             host.Open();
             try
